@@ -170,12 +170,16 @@ public class GameTests
 	[Fact]
 	public void aScoreUnderTheBestKeepsTheBest()
 	{
-		world(1, PLAYED + " hsMonde1=5000");
+		world(2, PLAYED + " hsMonde2=2500");
 		run("call validateGameButton; wait 6");
 		Assert.Equal("Best", text("bestTitle"));
-		Assert.Equal("5000", text("best"));
-		Assert.Equal(5000, MySingletonCenter.instance.getHsWorld(1));
-		Assert.Equal(5000, Social.scores["LEADERBOARD_ID_1"]);
+		Assert.Equal("2500", text("best"));
+		Assert.Equal(2500, MySingletonCenter.instance.getHsWorld(2));
+		Assert.Equal(2500, Social.scores["LEADERBOARD_ID_2"]);
+		double[] progress = { 100, 100, 83.33, 62.5, 50 };
+		for (int i = 0; i < 5; i++) {
+			Assert.Equal(progress[i], Social.achievements["ACHIEVEMENT_ID_" + (6 + i)], 1);
+		}
 	}
 
 	[Fact]

@@ -32,7 +32,7 @@ public class AndroidInventory
 
 public class AndroidInAppPurchaseManager
 {
-	private static AndroidInAppPurchaseManager s_instance;
+	private static AndroidInAppPurchaseManager m_instance;
 
 	public static Action<BillingResult> ActionBillingSetupFinished;
 	public static Action<BillingResult> ActionRetrieveProducsFinished;
@@ -44,16 +44,16 @@ public class AndroidInAppPurchaseManager
 	public static AndroidInAppPurchaseManager instance
 	{
 		get {
-			if (s_instance == null) {
-				s_instance = new AndroidInAppPurchaseManager();
+			if (m_instance == null) {
+				m_instance = new AndroidInAppPurchaseManager();
 			}
-			return s_instance;
+			return m_instance;
 		}
 	}
 
 	public static void reset()
 	{
-		s_instance = null;
+		m_instance = null;
 		ActionBillingSetupFinished = null;
 		ActionRetrieveProducsFinished = null;
 		ActionProductPurchased = null;

@@ -22,12 +22,12 @@ public class AndroidSocialGate
 
 public class AndroidNotificationManager
 {
-	private static AndroidNotificationManager s_instance = new AndroidNotificationManager();
+	private static AndroidNotificationManager m_instance = new AndroidNotificationManager();
 	private int m_lastId;
 
 	public static AndroidNotificationManager instance
 	{
-		get { return s_instance; }
+		get { return m_instance; }
 	}
 
 	public void CancelAllLocalNotifications()

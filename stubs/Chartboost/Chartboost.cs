@@ -25,48 +25,48 @@ namespace ChartboostSDK
 
 	public class Chartboost : MonoBehaviour
 	{
-		private static HashSet<CBLocation> s_interstitials = new HashSet<CBLocation>();
-		private static HashSet<CBLocation> s_rewardedVideos = new HashSet<CBLocation>();
+		private static HashSet<CBLocation> m_interstitials = new HashSet<CBLocation>();
+		private static HashSet<CBLocation> m_rewardedVideos = new HashSet<CBLocation>();
 
 		public static event Action<CBLocation> didCloseRewardedVideo;
 
 		public static void reset()
 		{
-			s_interstitials.Clear();
-			s_rewardedVideos.Clear();
+			m_interstitials.Clear();
+			m_rewardedVideos.Clear();
 			didCloseRewardedVideo = null;
 		}
 
 		public static void cacheInterstitial(CBLocation a_location)
 		{
-			s_interstitials.Add(a_location);
+			m_interstitials.Add(a_location);
 		}
 
 		public static bool hasInterstitial(CBLocation a_location)
 		{
-			return s_interstitials.Contains(a_location);
+			return m_interstitials.Contains(a_location);
 		}
 
 		public static void showInterstitial(CBLocation a_location)
 		{
-			if (s_interstitials.Remove(a_location)) {
+			if (m_interstitials.Remove(a_location)) {
 				Console.WriteLine("ad: interstitial at " + a_location);
 			}
 		}
 
 		public static void cacheRewardedVideo(CBLocation a_location)
 		{
-			s_rewardedVideos.Add(a_location);
+			m_rewardedVideos.Add(a_location);
 		}
 
 		public static bool hasRewardedVideo(CBLocation a_location)
 		{
-			return s_rewardedVideos.Contains(a_location);
+			return m_rewardedVideos.Contains(a_location);
 		}
 
 		public static void showRewardedVideo(CBLocation a_location)
 		{
-			if (s_rewardedVideos.Remove(a_location)) {
+			if (m_rewardedVideos.Remove(a_location)) {
 				Console.WriteLine("ad: rewarded video at " + a_location);
 				if (didCloseRewardedVideo != null) {
 					didCloseRewardedVideo(a_location);

@@ -139,7 +139,7 @@ namespace DG.Tweening
 
 	public static class DOTween
 	{
-		private static List<Tween> s_tweens = new List<Tween>();
+		private static List<Tween> m_tweens = new List<Tween>();
 
 		public static Ease defaultEaseType = Ease.Linear;
 
@@ -170,14 +170,14 @@ namespace DG.Tweening
 
 		private static T add<T>(T a_tween) where T : Tween
 		{
-			s_tweens.Add(a_tween);
+			m_tweens.Add(a_tween);
 			return a_tween;
 		}
 
 		private static int each(object a_id, Action<Tween> a_action)
 		{
 			int count = 0;
-			foreach (Tween tween in s_tweens) {
+			foreach (Tween tween in m_tweens) {
 				if (!tween.m_killed && (a_id == null || Equals(tween.m_id, a_id))) {
 					a_action(tween);
 					count++;
@@ -209,11 +209,11 @@ namespace DG.Tweening
 		// called once a frame by the engine stand-in
 		internal static void update(float a_deltaTime)
 		{
-			foreach (Tween tween in s_tweens.ToArray()) {
+			foreach (Tween tween in m_tweens.ToArray()) {
 				if (tween.m_killed || tween.m_nested) {
-					s_tweens.Remove(tween);
+					m_tweens.Remove(tween);
 				} else if (!tween.m_paused && tween.advance(a_deltaTime)) {
-					s_tweens.Remove(tween);
+					m_tweens.Remove(tween);
 					if (tween.m_onComplete != null) {
 						tween.m_onComplete();
 					}

@@ -9,7 +9,7 @@ namespace SmartLocalization
 {
 	public class LanguageManager
 	{
-		private static LanguageManager s_instance;
+		private static LanguageManager m_instance;
 		private Dictionary<string, string> m_texts = new Dictionary<string, string>();
 
 		public bool VerboseLogging;
@@ -18,10 +18,10 @@ namespace SmartLocalization
 		public static LanguageManager Instance
 		{
 			get {
-				if (s_instance == null) {
-					s_instance = new LanguageManager();
+				if (m_instance == null) {
+					m_instance = new LanguageManager();
 				}
-				return s_instance;
+				return m_instance;
 			}
 		}
 

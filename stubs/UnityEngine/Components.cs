@@ -17,7 +17,7 @@ namespace UnityEngine
 		{
 			get {
 				List<Camera> cameras = new List<Camera>();
-				foreach (GameObject go in Engine.s_objects) {
+				foreach (GameObject go in Engine.m_objects) {
 					Camera camera = go.GetComponent<Camera>();
 					if (camera != null && camera.enabled && go.activeInHierarchy) {
 						cameras.Add(camera);
@@ -164,13 +164,13 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return m_playing && clip != null && (loop || Time.s_time - m_start < clip.length); }
+			get { return m_playing && clip != null && (loop || Time.m_time - m_start < clip.length); }
 		}
 
 		public void Play()
 		{
 			m_playing = true;
-			m_start = Time.s_time;
+			m_start = Time.m_time;
 		}
 
 		public void Pause()

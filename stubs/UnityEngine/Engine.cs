@@ -9,21 +9,21 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal static List<GameObject> s_objects = new List<GameObject>();
-		internal static bool s_loading;
-		private static Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
-		private static List<Object> s_destroys = new List<Object>();
-		private static List<Routine> s_routines = new List<Routine>();
-		private static Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
-		private static int s_frame;
-		internal static string s_nextLevel;
+		internal static List<GameObject> m_objects = new List<GameObject>();
+		internal static bool m_loading;
+		private static Dictionary<string, Action> m_scenes = new Dictionary<string, Action>();
+		private static List<Object> m_destroys = new List<Object>();
+		private static List<Routine> m_routines = new List<Routine>();
+		private static Dictionary<(Type, string), MethodInfo> m_methods = new Dictionary<(Type, string), MethodInfo>();
+		private static int m_frame;
+		internal static string m_nextLevel;
 
 		public static float fps = 60f;
 
 		// the scene's objects and those kept through loads, in the order they were made
 		public static IEnumerable<GameObject> objects
 		{
-			get { return s_objects.ToArray(); }
+			get { return m_objects.ToArray(); }
 		}
 
 		private class Routine
@@ -36,30 +36,30 @@ namespace UnityEngine
 
 		public static void registerScene(string a_name, Action a_build)
 		{
-			s_scenes[a_name] = a_build;
+			m_scenes[a_name] = a_build;
 		}
 
 		// makes a prefab: an object kept outside the scene
 		public static GameObject asset(GameObject a_go)
 		{
-			s_objects.Remove(a_go);
+			m_objects.Remove(a_go);
 			a_go.m_asset = true;
 			return a_go;
 		}
 
 		public static void reset()
 		{
-			foreach (GameObject go in s_objects.ToArray()) {
+			foreach (GameObject go in m_objects.ToArray()) {
 				if (go.transform.parent == null) {
 					kill(go);
 				}
 			}
-			s_objects.Clear();
-			s_destroys.Clear();
-			s_routines.Clear();
-			s_nextLevel = null;
+			m_objects.Clear();
+			m_destroys.Clear();
+			m_routines.Clear();
+			m_nextLevel = null;
 			Application.loadedLevelName = null;
-			Time.s_time = 0;
+			Time.m_time = 0;
 			Input.touches = new Touch[0];
 			DG.Tweening.DOTween.KillAll(false);
 			Physics2D.reset();
@@ -68,11 +68,11 @@ namespace UnityEngine
 
 		public static void frame()
 		{
-			s_frame++;
+			m_frame++;
 			Time.deltaTime = 1f / fps;
-			Time.s_time += Time.deltaTime;
+			Time.m_time += Time.deltaTime;
 			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
-			foreach (GameObject go in s_objects.ToArray()) {
+			foreach (GameObject go in m_objects.ToArray()) {
 				foreach (Component component in go.m_components) {
 					if (component is MonoBehaviour script && script.m_awoken) {
 						scripts.Add(script);
@@ -92,44 +92,44 @@ namespace UnityEngine
 				}
 			}
 			DG.Tweening.DOTween.update(Time.deltaTime);
-			foreach (Routine routine in s_routines.ToArray()) {
+			foreach (Routine routine in m_routines.ToArray()) {
 				object wait = routine.routine.Current;
 				if (!running(routine.owner)) {
-					s_routines.Remove(routine);
-				} else if ((wait == null && routine.frame < s_frame) || (wait is WaitForSeconds && Time.s_time >= routine.until)) {
+					m_routines.Remove(routine);
+				} else if ((wait == null && routine.frame < m_frame) || (wait is WaitForSeconds && Time.m_time >= routine.until)) {
 					resume(routine);
 				}
 			}
-			foreach (Routine routine in s_routines.ToArray()) {
+			foreach (Routine routine in m_routines.ToArray()) {
 				if (routine.routine.Current is WaitForEndOfFrame && running(routine.owner)) {
 					resume(routine);
 				}
 			}
-			foreach (Object dead in s_destroys.ToArray()) {
+			foreach (Object dead in m_destroys.ToArray()) {
 				GameObject go = dead as GameObject;
 				if (go != null) {
 					kill(go);
 				}
 			}
-			s_destroys.Clear();
-			if (s_nextLevel != null) {
-				load(s_nextLevel);
+			m_destroys.Clear();
+			if (m_nextLevel != null) {
+				load(m_nextLevel);
 			}
 		}
 
 		public static void load(string a_name)
 		{
-			s_nextLevel = null;
-			foreach (GameObject go in s_objects.ToArray()) {
+			m_nextLevel = null;
+			foreach (GameObject go in m_objects.ToArray()) {
 				if (go.transform.parent == null && !go.m_keep) {
 					kill(go);
 				}
 			}
-			s_loading = true;
-			s_scenes[a_name]();
-			s_loading = false;
+			m_loading = true;
+			m_scenes[a_name]();
+			m_loading = false;
 			Application.loadedLevelName = a_name;
-			foreach (GameObject go in s_objects.ToArray()) {
+			foreach (GameObject go in m_objects.ToArray()) {
 				if (go.transform.parent == null) {
 					wake(go, false);
 				}
@@ -138,7 +138,7 @@ namespace UnityEngine
 
 		public static void sendToAll(string a_message, params object[] a_args)
 		{
-			foreach (GameObject go in s_objects.ToArray()) {
+			foreach (GameObject go in m_objects.ToArray()) {
 				sendTo(go, a_message, a_args);
 			}
 		}
@@ -161,9 +161,9 @@ namespace UnityEngine
 		private static void send(MonoBehaviour a_script, string a_message, params object[] a_args)
 		{
 			MethodInfo method;
-			if (!s_methods.TryGetValue((a_script.GetType(), a_message), out method)) {
+			if (!m_methods.TryGetValue((a_script.GetType(), a_message), out method)) {
 				method = a_script.GetType().GetMethod(a_message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				s_methods[(a_script.GetType(), a_message)] = method;
+				m_methods[(a_script.GetType(), a_message)] = method;
 			}
 			if (method == null) {
 				return;
@@ -191,7 +191,7 @@ namespace UnityEngine
 		// Awake and OnEnable for what becomes active; a_all also re-enables scripts woken before
 		internal static void wake(GameObject a_go, bool a_all)
 		{
-			if (s_loading || a_go.m_asset || !a_go.activeInHierarchy) {
+			if (m_loading || a_go.m_asset || !a_go.activeInHierarchy) {
 				return;
 			}
 			foreach (Component component in a_go.m_components.ToArray()) {
@@ -221,8 +221,8 @@ namespace UnityEngine
 
 		internal static void destroy(Object a_object)
 		{
-			if (!ReferenceEquals(a_object, null) && !s_destroys.Contains(a_object)) {
-				s_destroys.Add(a_object);
+			if (!ReferenceEquals(a_object, null) && !m_destroys.Contains(a_object)) {
+				m_destroys.Add(a_object);
 			}
 		}
 
@@ -243,13 +243,13 @@ namespace UnityEngine
 			}
 			a_go.m_destroyed = true;
 			a_go.transform.SetParent(null, false);
-			s_objects.Remove(a_go);
+			m_objects.Remove(a_go);
 		}
 
 		internal static Coroutine startCoroutine(MonoBehaviour a_owner, IEnumerator a_routine)
 		{
 			Routine routine = new Routine { owner = a_owner, routine = a_routine };
-			s_routines.Add(routine);
+			m_routines.Add(routine);
 			resume(routine);
 			return new Coroutine();
 		}
@@ -257,12 +257,12 @@ namespace UnityEngine
 		private static void resume(Routine a_routine)
 		{
 			if (!a_routine.routine.MoveNext()) {
-				s_routines.Remove(a_routine);
+				m_routines.Remove(a_routine);
 				return;
 			}
-			a_routine.frame = s_frame;
+			a_routine.frame = m_frame;
 			if (a_routine.routine.Current is WaitForSeconds wait) {
-				a_routine.until = Time.s_time + wait.m_seconds - 1e-6;
+				a_routine.until = Time.m_time + wait.m_seconds - 1e-6;
 			}
 		}
 	}

@@ -84,7 +84,7 @@ namespace UnityEngine
 			Transform transform = new Transform();
 			transform.m_gameObject = this;
 			m_components.Add(transform);
-			Engine.s_objects.Add(this);
+			Engine.m_objects.Add(this);
 		}
 
 		public Transform transform
@@ -149,7 +149,7 @@ namespace UnityEngine
 				return component;
 			}
 			m_components.Add(component);
-			if (component is MonoBehaviour script && !m_asset && !Engine.s_loading && activeInHierarchy) {
+			if (component is MonoBehaviour script && !m_asset && !Engine.m_loading && activeInHierarchy) {
 				Engine.awake(script, true);
 			}
 			return component;
@@ -157,7 +157,7 @@ namespace UnityEngine
 
 		public static GameObject Find(string a_name)
 		{
-			foreach (GameObject go in Engine.s_objects) {
+			foreach (GameObject go in Engine.m_objects) {
 				if (go.name == a_name && go.activeInHierarchy) {
 					return go;
 				}

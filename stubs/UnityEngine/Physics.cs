@@ -60,23 +60,23 @@ namespace UnityEngine
 		private const float CONTACT_MARGIN = 0.001f;
 
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
-		private static bool[,] s_ignored = new bool[32, 32];
-		private static HashSet<(BoxCollider2D, BoxCollider2D)> s_contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+		private static bool[,] m_ignored = new bool[32, 32];
+		private static HashSet<(BoxCollider2D, BoxCollider2D)> m_contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
 		public static void IgnoreLayerCollision(int a_layer1, int a_layer2, bool a_ignore = true)
 		{
-			s_ignored[a_layer1, a_layer2] = a_ignore;
-			s_ignored[a_layer2, a_layer1] = a_ignore;
+			m_ignored[a_layer1, a_layer2] = a_ignore;
+			m_ignored[a_layer2, a_layer1] = a_ignore;
 		}
 
 		internal static void reset()
 		{
-			s_contacts.Clear();
+			m_contacts.Clear();
 		}
 
 		private static bool collides(BoxCollider2D a_a, BoxCollider2D a_b)
 		{
-			return a_a.gameObject != a_b.gameObject && !s_ignored[a_a.gameObject.layer, a_b.gameObject.layer];
+			return a_a.gameObject != a_b.gameObject && !m_ignored[a_a.gameObject.layer, a_b.gameObject.layer];
 		}
 
 		private static bool moving(Rigidbody2D a_body)
@@ -87,7 +87,7 @@ namespace UnityEngine
 		internal static void step(float a_deltaTime)
 		{
 			List<BoxCollider2D> colliders = new List<BoxCollider2D>();
-			foreach (GameObject go in Engine.s_objects) {
+			foreach (GameObject go in Engine.m_objects) {
 				BoxCollider2D collider = go.GetComponent<BoxCollider2D>();
 				if (collider != null && collider.enabled && go.activeInHierarchy) {
 					collider.measure();
@@ -113,8 +113,8 @@ namespace UnityEngine
 					}
 				}
 			}
-			HashSet<(BoxCollider2D, BoxCollider2D)> previous = s_contacts;
-			s_contacts = contacts;
+			HashSet<(BoxCollider2D, BoxCollider2D)> previous = m_contacts;
+			m_contacts = contacts;
 			foreach ((BoxCollider2D a, BoxCollider2D b) in contacts) {
 				if (!previous.Contains((a, b))) {
 					Engine.sendTo(a.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });

@@ -8,13 +8,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double s_time;
+		internal static double m_time;
 
 		public static float deltaTime = 1f / 60f;
 
 		public static float time
 		{
-			get { return (float)s_time; }
+			get { return (float)m_time; }
 		}
 	}
 
@@ -29,19 +29,19 @@ namespace UnityEngine
 	// ints kept in a plain "key=value" file
 	public static class PlayerPrefs
 	{
-		private static Dictionary<string, int> s_values = new Dictionary<string, int>();
-		private static string s_path;
+		private static Dictionary<string, int> m_values = new Dictionary<string, int>();
+		private static string m_path;
 
 		public static string path
 		{
-			get { return s_path; }
+			get { return m_path; }
 			set {
-				s_path = value;
-				s_values.Clear();
+				m_path = value;
+				m_values.Clear();
 				if (File.Exists(value)) {
 					foreach (string line in File.ReadAllLines(value)) {
 						string[] parts = line.Split('=');
-						s_values[parts[0]] = int.Parse(parts[1], CultureInfo.InvariantCulture);
+						m_values[parts[0]] = int.Parse(parts[1], CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -50,18 +50,18 @@ namespace UnityEngine
 		public static int GetInt(string a_key, int a_default = 0)
 		{
 			int value;
-			return s_values.TryGetValue(a_key, out value) ? value : a_default;
+			return m_values.TryGetValue(a_key, out value) ? value : a_default;
 		}
 
 		public static void SetInt(string a_key, int a_value)
 		{
-			s_values[a_key] = a_value;
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(s_path)));
+			m_values[a_key] = a_value;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(m_path)));
 			List<string> lines = new List<string>();
-			foreach (KeyValuePair<string, int> pair in s_values) {
+			foreach (KeyValuePair<string, int> pair in m_values) {
 				lines.Add(pair.Key + "=" + pair.Value.ToString(CultureInfo.InvariantCulture));
 			}
-			File.WriteAllLines(s_path, lines);
+			File.WriteAllLines(m_path, lines);
 		}
 	}
 
@@ -95,7 +95,7 @@ namespace UnityEngine
 		// the level is loaded at the end of the frame
 		public static void LoadLevel(string a_name)
 		{
-			Engine.s_nextLevel = a_name;
+			Engine.m_nextLevel = a_name;
 		}
 
 		public static void OpenURL(string a_url)
@@ -132,26 +132,26 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static System.Random s_random = new System.Random();
+		private static System.Random m_random = new System.Random();
 
 		public static void InitState(int a_seed)
 		{
-			s_random = new System.Random(a_seed);
+			m_random = new System.Random(a_seed);
 		}
 
 		public static int Range(int a_min, int a_max)
 		{
-			return a_max > a_min ? s_random.Next(a_min, a_max) : a_min;
+			return a_max > a_min ? m_random.Next(a_min, a_max) : a_min;
 		}
 
 		public static float Range(float a_min, float a_max)
 		{
-			return a_min + (float)s_random.NextDouble() * (a_max - a_min);
+			return a_min + (float)m_random.NextDouble() * (a_max - a_min);
 		}
 
 		public static float value
 		{
-			get { return (float)s_random.NextDouble(); }
+			get { return (float)m_random.NextDouble(); }
 		}
 	}
 
