@@ -94,10 +94,13 @@ namespace UnityEngine
 					colliders.Add(collider);
 				}
 			}
-			List<BoxCollider2D> falling = colliders.FindAll(c => {
-				Rigidbody2D body = c.GetComponent<Rigidbody2D>();
-				return moving(body) && body.gravityScale > 0;
-			});
+			List<bool> moves = colliders.ConvertAll(c => moving(c.GetComponent<Rigidbody2D>()));
+			List<BoxCollider2D> falling = new List<BoxCollider2D>();
+			for (int i = 0; i < colliders.Count; i++) {
+				if (moves[i] && colliders[i].GetComponent<Rigidbody2D>().gravityScale > 0) {
+					falling.Add(colliders[i]);
+				}
+			}
 			falling.Sort((a, b) => a.m_minY.CompareTo(b.m_minY));
 			foreach (BoxCollider2D box in falling) {
 				fall(box, box.GetComponent<Rigidbody2D>(), colliders, a_deltaTime);
@@ -108,7 +111,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < colliders.Count; j++) {
 					BoxCollider2D a = colliders[i];
 					BoxCollider2D b = colliders[j];
-					if (collides(a, b) && (moving(a.GetComponent<Rigidbody2D>()) || moving(b.GetComponent<Rigidbody2D>())) && a.overlaps(b, CONTACT_MARGIN)) {
+					if ((moves[i] || moves[j]) && collides(a, b) && a.overlaps(b, CONTACT_MARGIN)) {
 						contacts.Add((a, b));
 					}
 				}
