@@ -105,13 +105,14 @@ namespace UnityEngine
 					resume(routine);
 				}
 			}
-			foreach (Object dead in m_destroys.ToArray()) {
+			List<Object> destroys = m_destroys;
+			m_destroys = new List<Object>();
+			foreach (Object dead in destroys) {
 				GameObject go = dead as GameObject;
 				if (go != null) {
 					kill(go);
 				}
 			}
-			m_destroys.Clear();
 			if (m_nextLevel != null) {
 				load(m_nextLevel);
 			}
