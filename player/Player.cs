@@ -13,10 +13,14 @@ public static class Player
 {
 	public static void Main()
 	{
-		start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "stacking-game", "prefs.txt"));
+		start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "stacking-game", "prefs.txt"));
 		string line;
 		while ((line = Console.ReadLine()) != null) {
-			exec(line);
+			try {
+				exec(line);
+			} catch (FormatException exception) {
+				Console.WriteLine(exception.Message);
+			}
 		}
 	}
 
@@ -53,19 +57,19 @@ public static class Player
 		}
 		switch (words[0]) {
 			case "wait":
-				int frames = (int)Math.Round(number(words[1]) * Engine.fps);
+				int frames = (int)Math.Round(number(words, 1) * Engine.fps);
 				for (int i = 0; i < frames; i++) {
 					Engine.frame();
 				}
 				return;
 			case "fps":
-				Engine.fps = number(words[1]);
+				Engine.fps = number(words, 1);
 				return;
 			case "show":
 				Console.Write(show());
 				return;
 			case "touch":
-				Input.touches = new Touch[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(number(words[1]) * Screen.width, number(words[2]) * Screen.height) } };
+				Input.touches = new Touch[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(number(words, 1) * Screen.width, number(words, 2) * Screen.height) } };
 				break;
 			case "release":
 				Input.touches = new Touch[0];
@@ -87,9 +91,14 @@ public static class Player
 		Engine.frame();
 	}
 
-	private static float number(string a_text)
+	// a command's number; a missing or mistyped one makes the whole command a bad one
+	private static float number(string[] a_words, int a_index)
 	{
-		return float.Parse(a_text, CultureInfo.InvariantCulture);
+		float value;
+		if (a_index >= a_words.Length || !float.TryParse(a_words[a_index], NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
+			throw new FormatException("bad command: " + string.Join(" ", a_words));
+		}
+		return value;
 	}
 
 	private static void click(string a_name)

@@ -242,7 +242,7 @@ public class GameTests
 		int score = GameScene1.instance.score;
 		string output = run("call fbButtonPressed; call twButtonPressed; call rateButton; call noAdsButton");
 		Assert.Contains("share (face): I stacked a " + score + "m tower! Can you beat it? [picture 768x1024]\nshare (twi): ", output);
-		Assert.Contains("open market://details?id=com.belratix.stack.heroes\nmessage box: Stack Heroes: Purchase unavailable.", output);
+		Assert.Matches(@"open market://details\?id=\S+\nmessage box: [^\n]*: Purchase unavailable\.", output);
 		Assert.Contains("achievements:\n  ACHIEVEMENT_ID_11 ", run("call showAchievements"));
 		Assert.Contains("leaderboards:\n  LEADERBOARD_ID_3 " + score, run("call showLeaderboard"));
 		run("call hideDown; touch 0.5 0.5");

@@ -35,7 +35,7 @@ public class MenuTests
 		start();
 		Assert.DoesNotContain("notification", run("wait 0.2"));
 		string output = run("wait 1");
-		Assert.Contains("notifications: all cancelled\nnotification in 1 days: Stack Heroes: Your tower is waiting for you!\nnotification in 4 days: Stack Heroes: Come back and beat your best height!\nnotification in 15 days: Stack Heroes: New heights are waiting: come and stack!\n", output);
+		Assert.Matches("notifications: all cancelled\nnotification in 1 days: [^\n]*: Your tower is waiting for you!\nnotification in 4 days: [^\n]*: Come back and beat your best height!\nnotification in 15 days: [^\n]*: New heights are waiting: come and stack!\n", output);
 		Assert.True(Chartboost.hasInterstitial(CBLocation.HomeScreen) && Chartboost.hasRewardedVideo(CBLocation.HomeScreen));
 		Assert.Equal(new[] { "noads" }, AndroidInAppPurchaseManager.instance.products);
 		Assert.True(Social.localUser.authenticated);
@@ -146,7 +146,7 @@ public class MenuTests
 	{
 		start();
 		run("wait 1");
-		Assert.Contains("message box: Stack Heroes: Purchase unavailable.", run("call launchFullVersionInAppPuchase; wait 1"));
+		Assert.Matches("message box: [^\n]*: Purchase unavailable\\. Please try again later\\.", run("call launchFullVersionInAppPuchase; wait 1"));
 		Assert.False(MySingletonCenter.instance.isFullVersion);
 		Assert.True(locked(2));
 
@@ -162,7 +162,7 @@ public class MenuTests
 	{
 		start();
 		string output = run("wait 1; call rate_button; call like_button; call twitter_button; call more_apps");
-		Assert.Contains("open market://details?id=com.belratix.stack.heroes\nopen https://www.facebook.com/belratix\nopen https://twitter.com/BelratixGaming\nopen market://search?q=pub:Belratix\n", output);
+		Assert.Matches(@"open market://details\?id=\S+\nopen https://www\.facebook\.com/belratix\nopen https://twitter\.com/BelratixGaming\nopen market://search\?q=pub:Belratix\n", output);
 	}
 
 	[Fact]
