@@ -841,7 +841,9 @@ public class GameScene1 : MonoBehaviour {
 					pauseGame(enum_pause.tutoRetryMessageRequested);
 				}
 				updateHauteurAndScore();
-				updateCameraAndUnfitPileWithActionSpeed(0.2f, false);
+				if (!isCountDownRunning) {
+					updateCameraAndUnfitPileWithActionSpeed(0.2f, false);
+				}
 			}
 			else if (isCountDownRunning) {
 				deleteBlocsLost();
@@ -1214,6 +1216,7 @@ public class GameScene1 : MonoBehaviour {
 			myBloc.isCurrent = false;
 			if (currentEmitter != null) {
 				Destroy(currentEmitter);
+				currentEmitter = null;
 			}
 			ManagerAudio.instance.playBlast2();
 			Transform myBlocTransform = myBloc.GetComponent<Transform>();

@@ -140,6 +140,11 @@ public class ManagerAudio
 			blast2.Stop();
 		}
 		
+		if ((bonus1 != null) && (bonus1.isPlaying))
+		{
+			bonus1.Stop();
+		}
+		
 		if ((error != null) && (error.isPlaying))
 		{
 			error.Stop();

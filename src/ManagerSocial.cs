@@ -29,6 +29,7 @@ class ManagerSocial
 
         string _message = LanguageManager.Instance.GetTextValue("SHARE_POST_TXT").Replace("%i", "" + GameScene1.instance.score);
         AndroidSocialGate.StartShareIntent("Stack Heroes", _message, _tex, "face");
+        Object.Destroy(_tex);
     }
 
     public void shareTwitter()
@@ -53,5 +54,6 @@ class ManagerSocial
 
         string _message = LanguageManager.Instance.GetTextValue("SHARE_POST_TXT").Replace("%i", "" + GameScene1.instance.score);
         AndroidSocialGate.StartShareIntent("Stack Heroes", _message, _tex, "twi");
+        Object.Destroy(_tex);
     }
 }
