@@ -547,8 +547,6 @@ public class GameScene1 : MonoBehaviour {
 	private float m_second;
 	private Quaternion[] m_rotations;
 	int hsDuMonde;
-	
-	private static TweenCallback rm;
 
 	void Update() {
 		// gestion des touches

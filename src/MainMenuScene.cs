@@ -453,6 +453,4 @@ public class MainMenuScene : MonoBehaviour
 	private bool panr;
 	private float panx;
 	private float pant;
-
-	private static TweenCallback rq;
 }
