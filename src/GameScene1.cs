@@ -619,16 +619,16 @@ public class GameScene1 : MonoBehaviour {
 			isExtraTimePopUpDisplayed = true;
 			
 			extraTimeContainer.SetActive(true);
-			RectTransform child2 = extraTimeContainer.transform.GetChild(0) as RectTransform;
-			Image child2Image = child2.GetComponent<Image>();
-			child2Image.color = SPRITE_INVISIBLE;
-			child2Image.DOFade(1, 0.2f).SetId("extratime");
-			Vector2 sizeDelta = new Vector2(child2.sizeDelta.x, child2.sizeDelta.y);
+			RectTransform offer = extraTimeContainer.transform.GetChild(0) as RectTransform;
+			Image offerImage = offer.GetComponent<Image>();
+			offerImage.color = SPRITE_INVISIBLE;
+			offerImage.DOFade(1, 0.2f).SetId("extratime");
+			Vector2 sizeDelta = new Vector2(offer.sizeDelta.x, offer.sizeDelta.y);
 			Vector2 sizeDelta2 = 1.1f*sizeDelta;
 			
-			DOTween.Sequence().SetId("extratime").Append(child2.DOSizeDelta(sizeDelta2, 0.5f)).Append(child2.DOSizeDelta(sizeDelta, 0.5f)).SetLoops(-1);
-			Transform child3 = extraTimeContainer.transform.GetChild(1);
-			child3.gameObject.SetActive(false);
+			DOTween.Sequence().SetId("extratime").Append(offer.DOSizeDelta(sizeDelta2, 0.5f)).Append(offer.DOSizeDelta(sizeDelta, 0.5f)).SetLoops(-1);
+			Transform noVideo = extraTimeContainer.transform.GetChild(1);
+			noVideo.gameObject.SetActive(false);
 		}
 		
 		if (currentBloc != null) {
@@ -1066,14 +1066,14 @@ public class GameScene1 : MonoBehaviour {
 	}
 	
 	private void _durcissement(List<Bloc> blocs) {
-		for (int i3 = 0; i3 < blocs.Count;i3++) {
-			Bloc _childScript2 = blocs[i3];
+		for (int i = 0; i < blocs.Count;i++) {
+			Bloc _bloc = blocs[i];
 			
-			Rigidbody2D _blocGravityRigidbody2D = _childScript2.GetComponent<Rigidbody2D>();
+			Rigidbody2D _blocGravityRigidbody2D = _bloc.GetComponent<Rigidbody2D>();
 			_blocGravityRigidbody2D.isKinematic = true;
 			_blocGravityRigidbody2D.gravityScale = 0f;
 			
-			_childScript2.GetComponent<SpriteRenderer>().color = DURCISSEMENT_COLOR;
+			_bloc.GetComponent<SpriteRenderer>().color = DURCISSEMENT_COLOR;
 		}
 	}
 	
@@ -1082,15 +1082,15 @@ public class GameScene1 : MonoBehaviour {
 		if (timeBonusMalus != null) { // already one
 			
 		} else {
-			GameObject onComplete = new GameObject();
-			RectTransform _rt = onComplete.AddComponent<RectTransform>();
+			GameObject _labelObject = new GameObject();
+			RectTransform _rt = _labelObject.AddComponent<RectTransform>();
 			_rt.SetParent(bonusMalusContainer.transform, false);
 			_rt.anchorMax = Vector2.one;
 			_rt.anchorMin = Vector2.zero;
 			_rt.offsetMax = Vector2.zero;
 			_rt.offsetMin = Vector2.zero;
 			
-			timeBonusMalus = onComplete.AddComponent<Text>();
+			timeBonusMalus = _labelObject.AddComponent<Text>();
 			
 			timeBonusMalus.font = font;
 			timeBonusMalus.lineSpacing = 1f;
@@ -1196,8 +1196,8 @@ public class GameScene1 : MonoBehaviour {
 	
 	public void addLevelExplosionToPosition(float posx, float posy, int myCoef, float myWidth, float myHeight) {
 		GameObject obj = Instantiate(spr.explo);
-		ParticleSystem ps1 = obj.GetComponent<ParticleSystem>();
-		ps1.maxParticles *= myCoef;
+		ParticleSystem ps = obj.GetComponent<ParticleSystem>();
+		ps.maxParticles *= myCoef;
 		obj.transform.SetParent(stackContainer.transform, false); //calque pour global game
 		obj.transform.localPosition = new Vector3(posx, posy, 0f);
 		obj.transform.localScale = new Vector3(myWidth, myHeight);
@@ -1348,9 +1348,9 @@ public class GameScene1 : MonoBehaviour {
 	}
 
 	private void _addSuspendu(float posx, float posy, float mult = 1f) {
-		GameObject pw0 = Instantiate(res.suspendu, new Vector3(posx, posy, 0f), Quaternion.identity) as GameObject;
-		pw0.transform.SetParent(blocSuspendusContainer.transform, false);
+		GameObject _suspendu = Instantiate(res.suspendu, new Vector3(posx, posy, 0f), Quaternion.identity) as GameObject;
+		_suspendu.transform.SetParent(blocSuspendusContainer.transform, false);
 		
-		DOTween.Sequence().SetId("suspendus").Append(pw0.transform.DOLocalMoveX(posx + mult * SUSPENDU_WIDTH2, 0.4f)).Append(pw0.transform.DOLocalMoveX(posx - mult*SUSPENDU_WIDTH2, 0.8f)).Append(pw0.transform.DOLocalMoveX(posx, 0.4f)).SetLoops(-1);
+		DOTween.Sequence().SetId("suspendus").Append(_suspendu.transform.DOLocalMoveX(posx + mult * SUSPENDU_WIDTH2, 0.4f)).Append(_suspendu.transform.DOLocalMoveX(posx - mult*SUSPENDU_WIDTH2, 0.8f)).Append(_suspendu.transform.DOLocalMoveX(posx, 0.4f)).SetLoops(-1);
 	}
 }
