@@ -180,7 +180,7 @@ public class GameScene1 : MonoBehaviour {
 		m_second = 0.0f;
 		m_rotations = new Quaternion[4];
 		for (int i = 0; i < 4; i++)
-			m_rotations[i] = Quaternion.Euler(new Vector3(0, 0, (i) * (90 / 1f)));
+			m_rotations[i] = Quaternion.Euler(new Vector3(0, 0, i * 90f));
 		
 		dureePartie = 0;
 		
@@ -320,12 +320,12 @@ public class GameScene1 : MonoBehaviour {
 		timerLabelNode.text = string.Empty + timeRemaining + "s";
 		hauteurLabelNode.text = string.Empty + 0 + "m";
 		
-		UnityEngine.Transform gameOverContainerChild0 = gameOverContainer.transform.GetChild(0);
-		UnityEngine.Transform gameOverContainerChild00 = gameOverContainerChild0.GetChild(0);
+		Transform gameOverContainerChild0 = gameOverContainer.transform.GetChild(0);
+		Transform gameOverContainerChild00 = gameOverContainerChild0.GetChild(0);
 		gameOverContainerChild00.GetChild(0).GetComponent<Text>().text = SmartLocalization.LanguageManager.Instance.GetTextValue("GAMEOVER_SCORE_TXT");
 		scoreLabelNode = gameOverContainerChild00.GetChild(1).GetComponent<Text>();
 		
-		UnityEngine.Transform gameOverContainerChild01 = gameOverContainerChild0.GetChild(1);
+		Transform gameOverContainerChild01 = gameOverContainerChild0.GetChild(1);
 		bestTitle = gameOverContainerChild01.GetChild(0).GetComponent<Text>();
 		bestTitle.text = SmartLocalization.LanguageManager.Instance.GetTextValue("GAMEOVER_BEST_TXT");
 		bestScoreLabelNode = gameOverContainerChild01.GetChild(1).GetComponent<Text>();
@@ -623,7 +623,7 @@ public class GameScene1 : MonoBehaviour {
 			Image offerImage = offer.GetComponent<Image>();
 			offerImage.color = SPRITE_INVISIBLE;
 			offerImage.DOFade(1, 0.2f).SetId("extratime");
-			Vector2 sizeDelta = new Vector2(offer.sizeDelta.x, offer.sizeDelta.y);
+			Vector2 sizeDelta = offer.sizeDelta;
 			Vector2 sizeDelta2 = 1.1f*sizeDelta;
 			
 			DOTween.Sequence().SetId("extratime").Append(offer.DOSizeDelta(sizeDelta2, 0.5f)).Append(offer.DOSizeDelta(sizeDelta, 0.5f)).SetLoops(-1);
@@ -910,7 +910,7 @@ public class GameScene1 : MonoBehaviour {
 		int randomRotation = UnityEngine.Random.Range(0, 4);
 		
 		// instanciation du bloc
-		GameObject blocObject = Instantiate(res.briques[0+currentBlocCode-1], Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject blocObject = Instantiate(res.briques[currentBlocCode-1], Vector3.zero, Quaternion.identity) as GameObject;
 		
 		
 		Bloc blocObjectScript = blocObject.GetComponent<Bloc>();
@@ -926,7 +926,7 @@ public class GameScene1 : MonoBehaviour {
 		blocObjectScript.isCurrent = true;
 		if (currentBloc != null) {
 			currentBloc.gameObject.layer = GlobalGame.LAYER_BLOC; //calque par defaut
-			currentBloc.GetComponent<Bloc>().isCurrent = false;
+			currentBloc.isCurrent = false;
 		}
 		currentBloc = blocObjectScript;
 		

@@ -48,7 +48,7 @@ public class ManagerCenter
         for (int scoreStep = 1; scoreStep <= 5; ++scoreStep) {
             float progress = myScore / (float)(1000 * scoreStep);
             if (progress > 1.0f) { progress = 1.0f; }
-            double _progress = (double)(progress * 100.0f);
+            double _progress = progress * 100.0f;
 
             Social.ReportProgress(GOOGLEPLAY_ACHIEVEMENTS_IDS[myIDFirst + scoreStep - 1], _progress, (bool success) => { });
         }
