@@ -290,7 +290,7 @@ public class GameScene1 : MonoBehaviour {
 
 			case 8:
 				float _posyFirstWorld8 = INCREMENT_DE_PALIER_DURCICEMENT * 0.1f;
-				float _incrementWorld8 = 8.677966f;
+				float _incrementWorld8 = INCREMENT_DE_PALIER_DE_TEMPS;
 
 				_addSuspendu(0f, _posyFirstWorld8);
 				_addSuspendu(0f, _posyFirstWorld8 + _incrementWorld8);
@@ -733,7 +733,7 @@ public class GameScene1 : MonoBehaviour {
 		hideButton.SetActive(true);
 
 		if (!MySingletonCenter.instance.isFullVersion) {
-			if (MySingletonCenter.instance.nbParties > 1) {
+			if (MySingletonCenter.instance.nbParties > NB_PARTIES_AVANT_PUBS_GAMEOVER) {
 				DOTween.Sequence().AppendInterval(0.5f).OnComplete(
 					() => {
 						if (Chartboost.hasInterstitial(CBLocation.HomeScreen)) {

@@ -295,7 +295,7 @@ public class MainMenuScene : MonoBehaviour
 		}
 		
 		touchX = (touchX * 2)/Screen.width -1;
-		touchY = (touchY - 0.5f * Screen.height) * 768 / Screen.width - 42f;
+		touchY = (touchY - 0.5f * Screen.height) * 768 / Screen.width - JACKET_OFFSETY;
 		if (touchY < 0) touchY = -touchY;
 		
 		pant -= Time.deltaTime;
